@@ -1,0 +1,35 @@
+using System.Windows;
+
+namespace Gesture2Launch
+{
+    public partial class Window3 : Window
+    {
+
+
+        public Window3()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// Closing always writes the flag, so an unchecked box turns the notice back on rather than
+        /// leaving it as it was.
+        /// </summary>
+        private void Back_Click(object sender, RoutedEventArgs e)
+        {
+            if (checkBox.IsChecked == true)
+            {
+                AllViewModel.setNeedNotify(false);
+            }
+            else
+            {
+                AllViewModel.setNeedNotify(true);
+            }
+            this.Close();
+        }
+
+
+
+
+    }
+}

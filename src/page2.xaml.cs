@@ -1,0 +1,182 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media;
+using System.Windows.Navigation;
+using System.ComponentModel;
+
+namespace Gesture2Launch
+{
+    /// <summary>
+    /// Page2.xaml 的互動邏輯
+    /// </summary>
+    public partial class Page2 : Page
+    {
+
+        public Page2()
+        {
+            InitializeComponent();
+            this.DataContext = Page1.alldata;
+            TheListView.Items.SortDescriptions.Add(new SortDescription("GestureName", ListSortDirection.Descending));
+            TheListView1.Items.SortDescriptions.Add(new SortDescription("GestureName", ListSortDirection.Ascending));
+
+            if (App.is_Basic)
+            {
+                Create_btn_text.Foreground = new SolidColorBrush(Color.FromRgb(172, 172, 172));
+                Create_btn_lock_icon.Visibility = Visibility.Visible;
+            }
+
+        }
+
+        private void Choose_Gesture(object sender, RoutedEventArgs e)
+        {
+            Button theBtn = sender as Button;
+            if (theBtn == null)
+            {
+                return;
+            }
+
+            GesturePattern item = theBtn.DataContext as GesturePattern;
+            if (item == null)
+            {
+                return;
+            }
+            Page3 secondPage = new Page3(item.GestureName, true, 2);
+            NavigationService.Navigate(secondPage);
+        }
+        public Button buttonTmp;
+        private void Next_Click(object sender, RoutedEventArgs e)
+        {
+
+            Button theBtn = buttonTmp as Button;
+            if (theBtn == null)
+            {
+                return;
+            }
+
+            GesturePattern item = theBtn.DataContext as GesturePattern;
+            if (item == null)
+            {
+                return;
+            }
+            Page3 secondPage = new Page3(item.GestureName, true, 2);
+            NavigationService.Navigate(secondPage);
+        }
+
+        private void Button_Click(object sender, RoutedEventArgs e)
+        {
+            if (buttonTmp != null) {
+                Color c = (Color)ColorConverter.ConvertFromString("#dcdddd");
+                buttonTmp.Background = new SolidColorBrush(c);
+                buttonTmp.BorderBrush = new SolidColorBrush(c);
+            }
+            buttonTmp = sender as Button;
+            Color b = (Color)ColorConverter.ConvertFromString("#bee6fd");
+            Color d = (Color)ColorConverter.ConvertFromString("#3c7fb1");
+            buttonTmp.Background = new SolidColorBrush(b);
+            buttonTmp.BorderBrush = new SolidColorBrush(d);
+
+            if (Save.IsEnabled == false)
+            {
+                Save.IsEnabled = true;
+            }
+
+
+            if ((App.is_Basic == false) && (DeleteButton.IsEnabled == false))
+            {
+                DeleteButton.IsEnabled = true;
+            }
+
+        }
+
+
+        private void Button_Click_default(object sender, RoutedEventArgs e)
+        {
+            if (buttonTmp != null)
+            {
+                Color c = (Color)ColorConverter.ConvertFromString("#dcdddd");
+                buttonTmp.Background = new SolidColorBrush(c);
+                buttonTmp.BorderBrush = new SolidColorBrush(c);
+            }
+            buttonTmp = sender as Button;
+            Color b = (Color)ColorConverter.ConvertFromString("#bee6fd");
+            Color d = (Color)ColorConverter.ConvertFromString("#3c7fb1");
+            buttonTmp.Background = new SolidColorBrush(b);
+            buttonTmp.BorderBrush = new SolidColorBrush(d);
+
+            if(Save.IsEnabled == false)
+            {
+                Save.IsEnabled = true;
+            }
+            DeleteButton.IsEnabled = false;
+        }
+
+		private void Back_Click(object sender, RoutedEventArgs e)
+		{
+            
+            Page1 secondpage = new Page1();
+
+            NavigationService.Navigate(secondpage);
+        }
+
+
+		private void listBox_Select1(object sender, RoutedEventArgs e)
+		{
+			AboutWindow_OEm addWindow = new AboutWindow_OEm();
+			addWindow.ShowDialog();
+
+		}
+
+		private void listBox_Select2(object sender, RoutedEventArgs e)
+		{
+
+			Window4 addWindow = new Window4();
+			addWindow.ShowDialog();
+		}
+
+        private void Rm_btn_click(object sender, RoutedEventArgs e)
+        {
+            if (App.is_Basic)
+            {
+                String displayString = Application.Current.FindResource("CustomizeGesturePrompt").ToString();
+                Window2 window2 = new Window2(displayString);
+                window2.ShowDialog();
+                return;
+            }
+
+            if (buttonTmp != null) {
+                GesturePattern item = buttonTmp.DataContext as GesturePattern;
+                if (item != null)
+                {
+                    AllViewModel.removeGestureInPatternList(item.GestureName);
+                    DeleteButton.IsEnabled = false;
+                }
+            }
+            
+            Save.IsEnabled = false; 
+            
+
+        }
+
+        private void Add_btn_click(object sender, RoutedEventArgs e)
+        {
+            if ( App.is_Basic)
+            {
+                String displayString = Application.Current.FindResource("CustomizeGesturePrompt").ToString();
+                Window2 window2 = new Window2(displayString);
+                window2.ShowDialog();
+                return;
+            }
+
+            AddGesturePage myPage = new AddGesturePage();
+            NavigationService.Navigate(myPage);
+        }
+
+        private void Setting_click(object sender, RoutedEventArgs e)
+        {
+            SettingWnd addWindow = new SettingWnd();
+            addWindow.ShowDialog();
+        }
+
+    }
+}
