@@ -349,7 +349,7 @@ namespace Gesture2Launch
 
 
         }
-        public static bool b(string key, string name, string address)
+        public static bool check_key(string key, string name, string address)
         {
 
             // The key is normalised before the native check, so "ab12-cd34" becomes "AB12CD34". A

@@ -28,10 +28,25 @@ namespace Gesture2Launch
         public static extern IntPtr SHGetFileInfo(string pszPath, uint dwFileAttributes, ref SHFILEINFO psfi, uint cbSizeFileInfo, uint uFlags);
 
         [DllImport("gdi32.dll")]
-        public static extern int DeleteObject(IntPtr o);
+        public static extern bool DeleteObject(IntPtr o);
 
         [DllImport("comctl32.dll", SetLastError = true)]
         public static extern IntPtr ImageList_GetIcon(IntPtr himl, int i, uint flags);
+    }
+
+    /// <summary>
+    /// SHGetFileInfo's result, in the ANSI layout that Win32.SHGetFileInfo is declared with.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential)]
+    public struct SHFILEINFO
+    {
+        public IntPtr hIcon;
+        public int iIcon;
+        public uint dwAttributes;
+        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 260)]
+        public string szDisplayName;
+        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 80)]
+        public string szTypeName;
     }
 
     public static class StartMenuLinkCollector
