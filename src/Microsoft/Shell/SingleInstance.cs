@@ -42,9 +42,6 @@ namespace Microsoft.Shell
         public static bool InitializeAsFirstInstance(string uniqueName)
         {
             string pipeName = uniqueName + ":SingleInstance";
-            // The first argument is the program itself.
-            IList<string> args = NativeMethods.CommandLineToArgvW(Environment.CommandLine).Skip(1).ToList();
-
             bool firstInstance;
             singleInstanceMutex = new Mutex(true, uniqueName, out firstInstance);
             if (firstInstance)
@@ -56,7 +53,8 @@ namespace Microsoft.Shell
             }
             else
             {
-                SignalFirstInstance(pipeName, args);
+                // The first argument is the program itself.
+                SignalFirstInstance(pipeName, NativeMethods.CommandLineToArgvW(Environment.CommandLine).Skip(1).ToList());
             }
             return firstInstance;
         }
