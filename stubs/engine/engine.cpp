@@ -11,6 +11,7 @@
 // restart. Each line is a name, a tab and a value, in UTF-8. A direction sequence is written in
 // keypad digits: 8 up, 2 down, 4 left, 6 right, 7 9 1 3 the diagonals.
 #define _SILENCE_CXX17_CODECVT_HEADER_DEPRECATION_WARNING
+#include <algorithm>
 #include <cmath>
 #include <codecvt>
 #include <cstdint>
@@ -37,8 +38,12 @@ namespace
 const text UNRECOGNIZED = u"_NO_GESTURE_FOUND_";
 const text NO_ACTION = u"__NULLACTION_FOUND__";
 const text GLOBAL_SWITCH = u"GLOBAL";
-// How far a stroke travels, in its own units, before it takes a new direction step.
-const double MIN_TRAVEL = 20.0;
+// A stroke smaller than this, in its own units, is a dab and gives no directions.
+const double MIN_SIZE = 20.0;
+// A step is this share of the stroke's size; a direction is kept when it covers this share of
+// the stroke's whole travel.
+const double STEP_SHARE = 0.1;
+const double MIN_DIRECTION_SHARE = 0.1;
 
 text userFolder;
 std::vector<std::pair<text, text>> builtinGestures;
@@ -122,24 +127,43 @@ uint32_t put(const text& s, char16_t* buffer, int size)
 }
 
 // The points string holds pairs of units, x then y. A step is taken each time the stroke has
-// travelled MIN_TRAVEL from the last step's point, in the nearest of the eight compass
-// directions; a step in the same direction as the one before it is merged into it.
+// travelled a share of its size from the last step's point, in the nearest of the eight compass
+// directions. A direction that covers only a small share of the whole travel, such as the step
+// that cuts a corner, is dropped, and equal neighbours are merged, so the sequence comes from the
+// shape and not from its size or place.
 text directions(const text& points)
 {
     static const char16_t keypad[8] = {u'6', u'9', u'8', u'7', u'4', u'1', u'2', u'3'};
     const double pi = 3.14159265358979323846;
     text sequence;
     if (points.size() < 2) return sequence;
-    double x0 = points[0], y0 = points[1];
+    double left = points[0], right = left, top = points[1], bottom = top;
     for (size_t i = 2; i + 1 < points.size(); i += 2)
     {
-        double dx = points[i] - x0, dy = points[i + 1] - y0;
-        if (std::hypot(dx, dy) < MIN_TRAVEL) continue;
+        left = std::min<double>(left, points[i]);
+        right = std::max<double>(right, points[i]);
+        top = std::min<double>(top, points[i + 1]);
+        bottom = std::max<double>(bottom, points[i + 1]);
+    }
+    double size = std::max(right - left, bottom - top);
+    if (size < MIN_SIZE) return sequence;
+    std::vector<std::pair<char16_t, double>> runs;
+    double total = 0, x0 = points[0], y0 = points[1];
+    for (size_t i = 2; i + 1 < points.size(); i += 2)
+    {
+        double dx = points[i] - x0, dy = points[i + 1] - y0, travel = std::hypot(dx, dy);
+        if (travel < size * STEP_SHARE) continue;
         // Screen y grows downwards, so up is -dy.
         int sector = static_cast<int>(std::lround(std::atan2(-dy, dx) / (pi / 4))) & 7;
-        if (sequence.empty() || sequence.back() != keypad[sector]) sequence += keypad[sector];
+        if (runs.empty() || runs.back().first != keypad[sector]) runs.emplace_back(keypad[sector], 0.0);
+        runs.back().second += travel;
+        total += travel;
         x0 = points[i];
         y0 = points[i + 1];
+    }
+    for (const auto& run : runs)
+    {
+        if (run.second >= total * MIN_DIRECTION_SHARE && (sequence.empty() || sequence.back() != run.first)) sequence += run.first;
     }
     return sequence;
 }
@@ -176,6 +200,7 @@ EXPORT void CloseGestureManager()
 EXPORT uint32_t recognizeGesture(const char16_t* points, char16_t* ret, int size)
 {
     text sequence = directions(arg(points));
+    if (sequence.empty()) return put(UNRECOGNIZED, ret, size);
     for (const auto& gesture : builtinGestures)
     {
         if (gesture.second == sequence) return put(gesture.first, ret, size);
