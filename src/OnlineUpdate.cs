@@ -56,13 +56,17 @@ namespace Gesture2Launch
                 XmlSerializer xmlser = new XmlSerializer(typeof(InfoData));
                 InfoData data = xmlser.Deserialize(flow) as InfoData;
 
-                flow.Close();
                 return data;
             }
             catch (Exception e)
             {
                 Console.WriteLine(e.ToString());
                 return null;
+            }
+            finally
+            {
+                if (flow != null)
+                    flow.Close();
             }
         }
 
@@ -102,9 +106,9 @@ namespace Gesture2Launch
                 Console.WriteLine(i);
                 InfoData ret;
                 if (!(App.is_Basic))
-                    ret = DeSerializeFile(downloadVersionInfo("http://updates.example/winapps/Gesture2Launch/versionInfo_full.xml"));
+                    ret = DeSerializeFile(downloadVersionInfo("https://updates.example/winapps/Gesture2Launch/versionInfo_full.xml"));
                 else
-                    ret = DeSerializeFile(downloadVersionInfo("http://updates.example/winapps/Gesture2Launch/versionInfo_basic.xml"));
+                    ret = DeSerializeFile(downloadVersionInfo("https://updates.example/winapps/Gesture2Launch/versionInfo_basic.xml"));
             
                 if (ret != null && ret.VersionInfo != null)
                 {

@@ -18,7 +18,7 @@ namespace Gesture2Launch
 		
 		
 		/// <summary>
-		/// Keeps ret so the Download fallback can use its link; fills the version label and change
+		/// Keeps ret so Download can open its link; fills the version label and change
 		/// notes from it.
 		/// </summary>
 		public Window5( InfoData ret )
@@ -40,7 +40,7 @@ namespace Gesture2Launch
 			// If the default handler fails, tries Internet Explorer, then shows the link in a
 			// message box.
 			try {
-				Process.Start(new ProcessStartInfo(App.buy_link));
+				Process.Start(new ProcessStartInfo(data.DownloadLink));
 			} catch (Exception ApplicationException) {
 				try {
 					Process.Start(new System.Diagnostics.ProcessStartInfo("IExplore.exe", data.DownloadLink));
