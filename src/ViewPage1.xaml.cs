@@ -181,6 +181,8 @@ namespace Gesture2Launch
                 BitmapImage actionImgSrc = new BitmapImage();
                 MemoryStream stream2 = new MemoryStream();
                 t.Save(stream2, System.Drawing.Imaging.ImageFormat.Png);
+                t.Dispose();
+                stream2.Position = 0;
                 actionImgSrc.BeginInit();
                 actionImgSrc.StreamSource = stream2;
                 actionImgSrc.EndInit();
@@ -192,8 +194,7 @@ namespace Gesture2Launch
 
         private void Save_Click(object sender, RoutedEventArgs e)
         {
-            saveImg();
-            if (GUID_NAME.CompareTo(null) == 0)
+            if (!saveImg())
                 return;
             // Goes on to Page3 with the newly stored gesture name.
             Page3 page = new Page3(GUID_NAME, true, 2);

@@ -147,6 +147,8 @@ namespace Gesture2Launch
 				BitmapImage BI= new BitmapImage();
 				MemoryStream stream = new MemoryStream();
 				iconbitmap.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
+				iconbitmap.Dispose();
+				stream.Position = 0;
 				BI.BeginInit();
 				BI.StreamSource = stream;
 				BI.EndInit();
@@ -160,9 +162,9 @@ namespace Gesture2Launch
 		
 		private void Save_Click(System.Object sender, System.Windows.RoutedEventArgs e)
 		{
-			saveImg();
+			bool saved = saveImg();
 			Close();
-			if (GUID_NAME.CompareTo(null) == 0) return;
+			if (!saved) return;
 			Page3 page = new Page3(GUID_NAME, true, 2);
 			parentPage.NavigationService.Navigate(page);
 		}
