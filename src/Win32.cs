@@ -30,6 +30,9 @@ namespace Gesture2Launch
         [DllImport("gdi32.dll")]
         public static extern bool DeleteObject(IntPtr o);
 
+        [DllImport("user32.dll")]
+        public static extern bool DestroyIcon(IntPtr hIcon);
+
         [DllImport("comctl32.dll", SetLastError = true)]
         public static extern IntPtr ImageList_GetIcon(IntPtr himl, int i, uint flags);
     }
@@ -125,6 +128,7 @@ namespace Gesture2Launch
                     bitmap_image.CacheOption = BitmapCacheOption.OnLoad;
                     bitmap_image.StreamSource = stream;
                     bitmap_image.EndInit();
+                    stream.Close();
                     bi32 = bitmap_image;
                 }
                 else
@@ -133,7 +137,7 @@ namespace Gesture2Launch
                     // here writes the PNG.
                     IntPtr hImgLarge = NativeCodeManager.GetFileLargeIcon(item);
                     bi32 = Imaging.CreateBitmapSourceFromHIcon(hImgLarge, System.Windows.Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
-                    Win32.DeleteObject(hImgLarge);
+                    Win32.DestroyIcon(hImgLarge);
                 }
 
                 ActionInfo action_info = new ActionInfo(fnvhash, program_name, ActionInfo.ActionTYpe.Desktop_App, groupName, link_path, bi32);
@@ -283,7 +287,7 @@ namespace Gesture2Launch
                 
                 IntPtr hImgLarge = NativeCodeManager.GetFileLargeIcon(path);
                 BitmapSource bi32 = Imaging.CreateBitmapSourceFromHIcon(hImgLarge, System.Windows.Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
-                Win32.DeleteObject(hImgLarge);
+                Win32.DestroyIcon(hImgLarge);
 
                 String link_path;
                 if (isMetroControlPanel)
