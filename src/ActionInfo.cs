@@ -119,6 +119,8 @@ namespace Gesture2Launch
                         System.Drawing.Bitmap t = Properties.Resources.ResourceManager.GetObject(resUri) as System.Drawing.Bitmap;
                         MemoryStream stream2 = new MemoryStream();
                         t.Save(stream2, System.Drawing.Imaging.ImageFormat.Png);
+                        t.Dispose();
+                        stream2.Position = 0;
                         actionImgSrc.BeginInit();
                         actionImgSrc.StreamSource = stream2;
                         actionImgSrc.EndInit();

@@ -74,9 +74,9 @@ namespace Gesture2Launch
             ActionNameMap = new Dictionary<string, string>(200);
             initBtnSource();
             initActionList();
-            initializeGesturePatternList();
             //初始化全局开关状态
             _globalSwitch = nm.getGlobalSwitchVal();
+            initializeGesturePatternList();
             try
             {
                 if (!_globalSwitch)
@@ -104,6 +104,8 @@ namespace Gesture2Launch
             bitmap_tmp = Gesture2Launch.Properties.Resources.button_on_on as System.Drawing.Bitmap;
             MemoryStream ms_tmp = new MemoryStream();
             bitmap_tmp.Save(ms_tmp, System.Drawing.Imaging.ImageFormat.Png);
+            bitmap_tmp.Dispose();
+            ms_tmp.Position = 0;
             btn_on_tmp.BeginInit();
             btn_on_tmp.StreamSource = ms_tmp;
             btn_on_tmp.EndInit();
@@ -113,6 +115,8 @@ namespace Gesture2Launch
             bitmap_tmp = Gesture2Launch.Properties.Resources.button_off_off as System.Drawing.Bitmap;
             ms_tmp = new MemoryStream();
             bitmap_tmp.Save(ms_tmp, System.Drawing.Imaging.ImageFormat.Png);
+            bitmap_tmp.Dispose();
+            ms_tmp.Position = 0;
             btn_on_tmp.BeginInit();
             btn_on_tmp.StreamSource = ms_tmp;
             btn_on_tmp.EndInit();

@@ -66,6 +66,8 @@ namespace Gesture2Launch
                 }
                 MemoryStream ms = new MemoryStream();
                 icon.Save(ms, ImageFormat.Png);
+                icon.Dispose();
+                ms.Position = 0;
                 _icon.BeginInit();
                 _icon.StreamSource = ms;
                 // OnLoad decodes the whole stream during EndInit, so the image does not read from

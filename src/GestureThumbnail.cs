@@ -56,6 +56,7 @@ namespace Gesture2Launch
         {
             MemoryStream stream = new MemoryStream();
             image.Save(stream, ImageFormat.Png);
+            stream.Position = 0;
             BitmapImage bitmapImage = new BitmapImage();
             bitmapImage.BeginInit();
             bitmapImage.StreamSource = stream;

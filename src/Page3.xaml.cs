@@ -78,6 +78,8 @@ namespace Gesture2Launch
             // an ImageSource, not a GDI+ Bitmap.
             MemoryStream strm = new MemoryStream();
             bmpImage.Save(strm, ImageFormat.Png);
+            bmpImage.Dispose();
+            strm.Position = 0;
 
             BitmapImage bi = new BitmapImage();
             bi.BeginInit();
@@ -235,7 +237,7 @@ namespace Gesture2Launch
             // In the basic edition, locked system commands clear the selection and show the
             // upgrade notice. The button is still recorded as the current item below, so clicking
             // it again returns early without a second notice.
-            if(App.is_Basic&&AllViewModel.locked_system_actions !=null&& AllViewModel.locked_system_actions.Contains(selectAction.ActionName)) {
+            if(App.is_Basic&&selectAction != null&&AllViewModel.locked_system_actions !=null&& AllViewModel.locked_system_actions.Contains(selectAction.ActionName)) {
                 //not allow to select these action, throw exception window to prompt user to buy it.
                 //and re-select an action
                 selectAction = null;

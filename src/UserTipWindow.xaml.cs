@@ -28,6 +28,8 @@ namespace Gesture2Launch
                 // The WPF Image needs an ImageSource, so the System.Drawing bitmap is encoded to
                 // PNG in memory and read back through a BitmapImage.
                 bmp.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
+                bmp.Dispose();
+                stream.Position = 0;
                 bi3.BeginInit();
                 bi3.StreamSource = stream;
                 bi3.EndInit();
@@ -38,6 +40,8 @@ namespace Gesture2Launch
                 bmp = Gesture2Launch.Properties.Resources.ResourceManager.GetObject("usertips_2_2_basic") as System.Drawing.Bitmap;
                 stream = new MemoryStream();
                 bmp.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
+                bmp.Dispose();
+                stream.Position = 0;
                 bi3.BeginInit();
                 bi3.StreamSource = stream;
                 bi3.EndInit();

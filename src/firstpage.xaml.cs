@@ -204,6 +204,7 @@ namespace Gesture2Launch
                 return;
             }
             Bitmap bmp = null;
+            bool switchOn = !itemSelected.GestureSwitch;
             if (itemSelected.GestureSwitch == true)
             {
                 // The resource images are System.Drawing bitmaps, which WPF cannot show directly.
@@ -216,13 +217,15 @@ namespace Gesture2Launch
                 bmp = Properties.Resources.ResourceManager.GetObject("button_on_on") as Bitmap;               
             }
 
-            if(itemSelected.GestureSwitch)
+            if(itemSelected.GestureSwitch == switchOn)
             {
                 // Saving the bitmap as PNG into a memory stream turns it into a WPF BitmapImage.
-                // The bound image is replaced only when the item is switched on.
+                // The bound image is replaced only when the switch took its new value.
                 BitmapImage buttonImage = new BitmapImage();
                 MemoryStream ms = new MemoryStream();
                 bmp.Save(ms, ImageFormat.Png);
+                bmp.Dispose();
+                ms.Position = 0;
                 buttonImage.BeginInit();
                 buttonImage.StreamSource = ms;
                 buttonImage.EndInit();
