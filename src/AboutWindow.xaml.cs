@@ -6,9 +6,9 @@ namespace Gesture2Launch
     /// <summary>
     /// Interaction logic for AboutWindow.xaml
     /// </summary>
-    public partial class Window1 : Window
+    public partial class AboutWindow : Window
     {
-        public Window1()
+        public AboutWindow()
         {
             InitializeComponent();
            System.Reflection.Assembly assembly = System.Reflection.Assembly.GetExecutingAssembly() ;

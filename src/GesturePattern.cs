@@ -153,7 +153,7 @@ namespace Gesture2Launch
                         if (AllViewModel.EnabledGestureCount() > 4 && value == true)
                         {
                             string msg = App.Current.FindResource("atMostString").ToString();
-                            Window2 w = new Window2(msg);
+                            NoteWindow w = new NoteWindow(msg);
                             w.ShowDialog();
                             return;
                         }

@@ -83,7 +83,7 @@ namespace Gesture2Launch
             Boolean notify = AllViewModel.checkNeedNotify();
             if (notify)
             {
-                Window3 win = new Window3();
+                CloseNoteWindow win = new CloseNoteWindow();
                 try
                 {
                     win.ShowDialog();

@@ -7,9 +7,9 @@ namespace Gesture2Launch
     /// <summary>
     /// Interaction logic for NoteWindow.xaml
     /// </summary>
-    public partial class Window2 : Window
+    public partial class NoteWindow : Window
     {
-        public Window2(String text)
+        public NoteWindow(String text)
         {
             InitializeComponent();
             this.Warning_text.Text = text;

@@ -118,7 +118,7 @@ namespace Gesture2Launch
                         Thread.Sleep(1000);
                         Application.Current.Dispatcher.Invoke(new Action(() =>
       {
-          Window5 m = new Window5(ret);
+          OnlineUpdateWindow m = new OnlineUpdateWindow(ret);
           m.ShowDialog();
       }), DispatcherPriority.Loaded);
 

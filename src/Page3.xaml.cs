@@ -163,7 +163,7 @@ namespace Gesture2Launch
 
         private void listBox_Select2(object sender, RoutedEventArgs e)
         {
-            Window4 helpwindow = new Window4();
+            UserTipWindow helpwindow = new UserTipWindow();
             helpwindow.ShowDialog();
         }
 
@@ -244,7 +244,7 @@ namespace Gesture2Launch
                 Save.IsEnabled = false;
 
                 String warning_text = Application.Current.FindResource("MoreSysCmdPrompt").ToString();
-                Window2 warningWindow = new Window2(warning_text);
+                NoteWindow warningWindow = new NoteWindow(warning_text);
                 warningWindow.ShowDialog();
             }
 

@@ -6,7 +6,7 @@ using System.IO;
 namespace Gesture2Launch
 {
 
-    public partial class Window4 : Window
+    public partial class UserTipWindow : Window
     {
 
         /// <summary>
@@ -14,7 +14,7 @@ namespace Gesture2Launch
         /// one. The basic edition goes Choose, then Call. The full edition goes Choose, then
         /// Create, then Call.
         /// </summary>
-        public Window4()
+        public UserTipWindow()
         {
             InitializeComponent();
             //try to localize

@@ -52,7 +52,7 @@ namespace Gesture2Launch
 
         private void listBox_Select2(object sender, RoutedEventArgs e)
         {
-            Window4 mainWindow = new Window4();
+            UserTipWindow mainWindow = new UserTipWindow();
             mainWindow.ShowDialog();
 
         }

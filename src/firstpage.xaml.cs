@@ -144,7 +144,7 @@ namespace Gesture2Launch
         private void listBox_Select2(object sender, RoutedEventArgs e)
         {
             // Opened by the "?" button.
-            Window4 window2 = new Window4();
+            UserTipWindow window2 = new UserTipWindow();
             window2.ShowDialog();
             
         }

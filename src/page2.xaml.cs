@@ -130,7 +130,7 @@ namespace Gesture2Launch
 		private void listBox_Select2(object sender, RoutedEventArgs e)
 		{
 
-			Window4 addWindow = new Window4();
+			UserTipWindow addWindow = new UserTipWindow();
 			addWindow.ShowDialog();
 		}
 
@@ -139,7 +139,7 @@ namespace Gesture2Launch
             if (App.is_Basic)
             {
                 String displayString = Application.Current.FindResource("CustomizeGesturePrompt").ToString();
-                Window2 window2 = new Window2(displayString);
+                NoteWindow window2 = new NoteWindow(displayString);
                 window2.ShowDialog();
                 return;
             }
@@ -163,7 +163,7 @@ namespace Gesture2Launch
             if ( App.is_Basic)
             {
                 String displayString = Application.Current.FindResource("CustomizeGesturePrompt").ToString();
-                Window2 window2 = new Window2(displayString);
+                NoteWindow window2 = new NoteWindow(displayString);
                 window2.ShowDialog();
                 return;
             }

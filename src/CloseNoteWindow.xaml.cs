@@ -2,11 +2,11 @@ using System.Windows;
 
 namespace Gesture2Launch
 {
-    public partial class Window3 : Window
+    public partial class CloseNoteWindow : Window
     {
 
 
-        public Window3()
+        public CloseNoteWindow()
         {
             InitializeComponent();
         }

@@ -15,7 +15,7 @@ using System.Windows.Media.Imaging;
 
 namespace Gesture2Launch
 {
-	public partial class Window6 : Window
+	public partial class AddWindow : Window
 	{
 		/// <summary>
 		/// Only the latest stroke is kept, and starting a new one removes it, so the canvas holds
@@ -27,7 +27,7 @@ namespace Gesture2Launch
 		string GUID_NAME = null;
 		Page2 parentPage = null;
 		
-		public Window6(Page2 parent)
+		public AddWindow(Page2 parent)
 		{
 			parentPage = parent;
 			this.InitializeComponent();

@@ -6,12 +6,12 @@ using System.Windows.Controls;
 
 namespace Gesture2Launch
 {
-	public partial class Window5 : System.Windows.Window
+	public partial class OnlineUpdateWindow : System.Windows.Window
 	{
 		
 		InfoData data = null;
 		
-		public Window5()
+		public OnlineUpdateWindow()
 		{
 			this.InitializeComponent();
 		}
@@ -21,7 +21,7 @@ namespace Gesture2Launch
 		/// Keeps ret so Download can open its link; fills the version label and change
 		/// notes from it.
 		/// </summary>
-		public Window5( InfoData ret )
+		public OnlineUpdateWindow( InfoData ret )
 		{
 			this.InitializeComponent();
 			data = ret;
