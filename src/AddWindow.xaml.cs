@@ -25,9 +25,9 @@ namespace Gesture2Launch
 		System.Drawing.Image imgCreate = null;
 		string dataString = null; 
 		string GUID_NAME = null;
-		Page2 parentPage = null;
+		SecondPage parentPage = null;
 		
-		public AddWindow(Page2 parent)
+		public AddWindow(SecondPage parent)
 		{
 			parentPage = parent;
 			this.InitializeComponent();

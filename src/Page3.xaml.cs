@@ -41,14 +41,14 @@ namespace Gesture2Launch
         {
             // Runs before InitializeComponent so the action lists are prepared before the XAML
             // reads them through x:Static.
-            Page1.alldata.initActionList();
+            FirstPage.alldata.initActionList();
             InitializeComponent();
-            this.DataContext = Page1.alldata;
+            this.DataContext = FirstPage.alldata;
             Save.IsEnabled = false;
         }
         public Page3(string gesture, bool toAdd, int page)
         {
-            Page1.alldata.initActionList();
+            FirstPage.alldata.initActionList();
             pageFrom = page;
             InitializeComponent();
 
@@ -89,14 +89,14 @@ namespace Gesture2Launch
             Gesture_Icon.Stretch = Stretch.Fill;
             Gesture_Icon.Source = bi;
 
-            this.DataContext = Page1.alldata;
+            this.DataContext = FirstPage.alldata;
             Save.IsEnabled = false;
         }
         public Page3(string gesture, string action)
         {
-            Page1.alldata.initActionList();
+            FirstPage.alldata.initActionList();
             InitializeComponent();
-            this.DataContext = Page1.alldata;
+            this.DataContext = FirstPage.alldata;
             Save.IsEnabled = false;
         }
 
@@ -118,14 +118,14 @@ namespace Gesture2Launch
         {
             if (pageFrom != -1 && pageFrom == 1)
             {
-                Page1 nextpage = new Page1();
+                FirstPage nextpage = new FirstPage();
                 NavigationService.Navigate(nextpage);
                 if (buttonTmp != null)
                     buttonTmp.IsChecked = false;
             }
             else if (pageFrom != -1 && pageFrom == 2)
             {
-                Page2 nextpage2 = new Page2();
+                SecondPage nextpage2 = new SecondPage();
                 NavigationService.Navigate(nextpage2);
                 if (buttonTmp != null)
                     buttonTmp.IsChecked = false;
@@ -147,9 +147,9 @@ namespace Gesture2Launch
                 }
 
             }
-            // Save always goes back to Page1, whatever pageFrom says; only Cancel honours
+            // Save always goes back to FirstPage, whatever pageFrom says; only Cancel honours
             // pageFrom.
-            Page1 nextpage = new Page1();
+            FirstPage nextpage = new FirstPage();
             NavigationService.Navigate(nextpage);
             if (buttonTmp != null)
                 buttonTmp.IsChecked = false;

@@ -11,10 +11,10 @@ namespace Gesture2Launch
     /// <summary>
     /// Interaction logic for FirstPage.xaml
     /// </summary>
-    public partial class Page1 : System.Windows.Controls.Page
+    public partial class FirstPage : System.Windows.Controls.Page
     {
         /// <summary>
-        /// Static, so the model outlives this page. New Page1 instances reuse it and fall back to
+        /// Static, so the model outlives this page. New FirstPage instances reuse it and fall back to
         /// MainWindow.allData only while it is still null.
         /// </summary>
         public static AllViewModel alldata
@@ -28,7 +28,7 @@ namespace Gesture2Launch
         /// </summary>
         CheckBox checkBoxTemp;
 
-        public Page1()
+        public FirstPage()
         {
             this.InitializeComponent();
             // Filtering runs before the count below, so the large add icon reflects only the
@@ -281,7 +281,7 @@ namespace Gesture2Launch
         private void Add_Click(object sender, RoutedEventArgs e)
         {
             alldata.clearSelectedGessture();
-            Page2 page2 = new Page2();
+            SecondPage page2 = new SecondPage();
             NavigationService.Navigate(page2);
             if(checkBoxTemp!= null)
             {
@@ -342,7 +342,7 @@ namespace Gesture2Launch
         {
             
             alldata.clearSelectedGessture();//clear previous selected gestures
-            Page2 page2 = new Page2();
+            SecondPage page2 = new SecondPage();
             NavigationService.Navigate(page2);
             if (checkBoxTemp != null)
             {

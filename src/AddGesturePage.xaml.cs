@@ -203,7 +203,7 @@ namespace Gesture2Launch
         }
         private void Back_click(object sender, RoutedEventArgs e)
         {
-            Page2 page = new Page2();
+            SecondPage page = new SecondPage();
             this.NavigationService.Navigate(page);
         }
 

@@ -8,15 +8,15 @@ using System.ComponentModel;
 namespace Gesture2Launch
 {
     /// <summary>
-    /// Page2.xaml 的互動邏輯
+    /// SecondPage.xaml 的互動邏輯
     /// </summary>
-    public partial class Page2 : Page
+    public partial class SecondPage : Page
     {
 
-        public Page2()
+        public SecondPage()
         {
             InitializeComponent();
-            this.DataContext = Page1.alldata;
+            this.DataContext = FirstPage.alldata;
             TheListView.Items.SortDescriptions.Add(new SortDescription("GestureName", ListSortDirection.Descending));
             TheListView1.Items.SortDescriptions.Add(new SortDescription("GestureName", ListSortDirection.Ascending));
 
@@ -114,7 +114,7 @@ namespace Gesture2Launch
 		private void Back_Click(object sender, RoutedEventArgs e)
 		{
             
-            Page1 secondpage = new Page1();
+            FirstPage secondpage = new FirstPage();
 
             NavigationService.Navigate(secondpage);
         }
