@@ -33,20 +33,17 @@ namespace Gesture2Launch
 
             //set the ContextMenu: to set the separtor-Line, the number 0,1,2 seems import
             contextMenu = new System.Windows.Forms.ContextMenu();
-            // This item carries the show text and handler despite its field name, and AddRange
-            // lists it first.
-            menuItem_exit = new System.Windows.Forms.MenuItem();
-            menuItem_exit.Index = 1;
-            menuItem_exit.Text = System.Windows.Application.Current.FindResource("Tray_icon_show").ToString();
-            menuItem_exit.Click += new System.EventHandler(show_window);
-
-            // This item carries the exit text and handler.
             menuItem_show = new System.Windows.Forms.MenuItem();
-            menuItem_show.Index = 0;
-            menuItem_show.Text = System.Windows.Application.Current.FindResource("Tray_icon_exit").ToString();
-            menuItem_show.Click += new System.EventHandler(Exit);
+            menuItem_show.Index = 1;
+            menuItem_show.Text = System.Windows.Application.Current.FindResource("Tray_icon_show").ToString();
+            menuItem_show.Click += new System.EventHandler(show_window);
+
+            menuItem_exit = new System.Windows.Forms.MenuItem();
+            menuItem_exit.Index = 0;
+            menuItem_exit.Text = System.Windows.Application.Current.FindResource("Tray_icon_exit").ToString();
+            menuItem_exit.Click += new System.EventHandler(Exit);
             //--------
-            contextMenu.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] { menuItem_exit, menuItem_show });
+            contextMenu.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] { menuItem_show, menuItem_exit });
 
             //set ContextMenu with in the notifyIcon
             notifyIcon.ContextMenu = contextMenu;
