@@ -667,13 +667,13 @@ namespace Gesture2Launch
             {
 
                 string re = rk.GetValue("CHARMBAR_ENABLE", "1").ToString();
-                bcharm_bar_enable = (re.Equals("1") ? true : false);
+                bcharm_bar_enable = re.Equals("1");
 
                 // A missing value means the hotkey is enabled, even though the local default above
                 // is false. That local default only survives if reading CHARMBAR_ENABLE throws
                 // first.
                 re = rk.GetValue("HOTKEY_ENABLE", "1").ToString();
-                bhotkey_bar_enable = (re.Equals("1") ? true : false);
+                bhotkey_bar_enable = re.Equals("1");
 
                 re = rk.GetValue("HOTKEY_KEYCODE", ((uint)System.Windows.Input.KeyInterop.VirtualKeyFromKey(System.Windows.Input.Key.Z)).ToString()).ToString();
                 // A non-numeric stored keycode throws here. The finally block still applies the

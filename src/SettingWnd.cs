@@ -40,11 +40,11 @@ namespace Gesture2Launch
 
             // An enable flag is on only when it is exactly "1". A missing value defaults to on.
             Hotkey_text = rk.GetValue("CHARMBAR_ENABLE", "1").ToString();
-            bool isCheck = Hotkey_text.Equals("1") ? true : false;
+            bool isCheck = Hotkey_text.Equals("1");
             CharmBar_cbx.IsChecked = isCheck;
 
             Hotkey_text = rk.GetValue("HOTKEY_ENABLE", "1").ToString();
-            isCheck = Hotkey_text.Equals("1") ? true : false;
+            isCheck = Hotkey_text.Equals("1");
             HotKey_cbx.IsChecked = isCheck;
             HotKey_txtBox.IsEnabled = isCheck;
 

@@ -102,8 +102,7 @@ namespace Gesture2Launch
                 String program_name = Path.GetFileName(item).Replace(".lnk","");
 
                 SHFILEINFO shfile = new SHFILEINFO();
-                const uint _SHGFI_DISPLAYNAME = 0x000000200;
-                if (IntPtr.Zero != Win32.SHGetFileInfo(item, 0, ref shfile, (uint)Marshal.SizeOf(shfile), _SHGFI_DISPLAYNAME))
+                if (IntPtr.Zero != Win32.SHGetFileInfo(item, 0, ref shfile, (uint)Marshal.SizeOf(shfile), Win32.SHGFI_DISPLAYNAME))
                 {
                     program_name = shfile.szDisplayName;
                 }
@@ -232,28 +231,27 @@ namespace Gesture2Launch
                 // translate the group name
                 string groupDisplayName = folder_name;
                 SHFILEINFO shfile = new SHFILEINFO();
-                const uint _SHGFI_DISPLAYNAME = 0x000000200;
-                if (IntPtr.Zero != Win32.SHGetFileInfo(sub, 0, ref shfile, (uint)Marshal.SizeOf(shfile), _SHGFI_DISPLAYNAME))
+                if (IntPtr.Zero != Win32.SHGetFileInfo(sub, 0, ref shfile, (uint)Marshal.SizeOf(shfile), Win32.SHGFI_DISPLAYNAME))
                 {
                     groupDisplayName = shfile.szDisplayName;
                 }
 
                 bool is_exist = false;
-                ProgramGroup group1 = null;
+                ProgramGroup existed_group = null;
 
                 foreach (ProgramGroup group in collection)
                 {
                     if (group.GroupName.Equals(groupDisplayName))
                     {
                         is_exist = true;
-                        group1 = group;
+                        existed_group = group;
                         break;
                     }
                 }
 
                 // A matched group is filled in place. The return value is only added when the
                 // group is new.
-                ProgramGroup new_group = PrepareInfo(folder_name, groupDisplayName, sub, groupNameSet, group1);
+                ProgramGroup new_group = PrepareInfo(folder_name, groupDisplayName, sub, groupNameSet, existed_group);
 
                 if (!is_exist && new_group != null )
                 {
@@ -279,8 +277,7 @@ namespace Gesture2Launch
 
                 string program_name = Path.GetFileNameWithoutExtension(path);
                 SHFILEINFO shfile = new SHFILEINFO();
-                const uint _SHGFI_DISPLAYNAME = 0x000000200;
-                if (IntPtr.Zero != Win32.SHGetFileInfo(path, 0, ref shfile, (uint)Marshal.SizeOf(shfile), _SHGFI_DISPLAYNAME))
+                if (IntPtr.Zero != Win32.SHGetFileInfo(path, 0, ref shfile, (uint)Marshal.SizeOf(shfile), Win32.SHGFI_DISPLAYNAME))
                 {
                     program_name = shfile.szDisplayName;
                 }
@@ -313,7 +310,7 @@ namespace Gesture2Launch
         public static void addTopFolderItems(ObservableCollection<ProgramGroup> collection, HashSet<string> groupNameSet)
         {
             string groupName = Application.Current.FindResource("Others").ToString();
-            ProgramGroup to = new ProgramGroup(groupName);
+            ProgramGroup others_group = new ProgramGroup(groupName);
 
             List<string> all_subfiles = Directory.GetFiles(ALL_USER_PROGRAM_PATH).ToList();
             all_subfiles.AddRange(Directory.GetFiles(CUR_USER_PROGRAM_PATH).ToList());
@@ -346,15 +343,15 @@ namespace Gesture2Launch
 
                 if (action_info != null)
                 {
-                    to.Group.Add(action_info);
+                    others_group.Group.Add(action_info);
                     groupNameSet.Add(groupAppName);
                 }
                 
             }
 
-            if (to.Group.Count > 0)
+            if (others_group.Group.Count > 0)
             {
-                collection.Insert(0, to);
+                collection.Insert(0, others_group);
             }
         }
     }
