@@ -43,17 +43,17 @@ namespace Gesture2Launch
             wnd.ShowDialog();
         }
         //=======================================================
-        private void listBox_Select1(object sender, RoutedEventArgs e)
+        private void About_click(object sender, RoutedEventArgs e)
         {
-            AboutWindow_OEm mainWindow = new AboutWindow_OEm();
-            mainWindow.ShowDialog();
+            AboutWindow_OEm aboutWindow = new AboutWindow_OEm();
+            aboutWindow.ShowDialog();
 
         }
 
-        private void listBox_Select2(object sender, RoutedEventArgs e)
+        private void Help_click(object sender, RoutedEventArgs e)
         {
-            UserTipWindow mainWindow = new UserTipWindow();
-            mainWindow.ShowDialog();
+            UserTipWindow helpWindow = new UserTipWindow();
+            helpWindow.ShowDialog();
 
         }
         /// <summary>
@@ -146,8 +146,8 @@ namespace Gesture2Launch
                 sb.Append((char)(ushort)sp.Y);
             }
             dataString = sb.ToString();
-            string actionName = AllViewModel.getNM().getGestureName(dataString); 
-            if (actionName.Equals(NativeCodeManager.UNRECOGNIZED))
+            string gestureName = AllViewModel.getNM().getGestureName(dataString); 
+            if (gestureName.Equals(NativeCodeManager.UNRECOGNIZED))
             {
                 List<System.Drawing.PointF> pointsList = new List<System.Drawing.PointF>();
                 foreach (StylusPoint sp in stroke.StylusPoints)
@@ -162,26 +162,26 @@ namespace Gesture2Launch
             }
             else // show  preconfigured gesture gesture figure
             {
-                System.Drawing.Bitmap t = null;
+                System.Drawing.Bitmap iconbitmap = null;
                 // Names longer than one char are user gestures stored as PNG files under AppData.
                 // One-char names are built-in resource images.
-                if (actionName.Length > 1)
+                if (gestureName.Length > 1)
                 {
-                    String s1 = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\Gesture2Launch\gestureIcon";
-                    if (!Directory.Exists(s1))
+                    String iconPath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\Gesture2Launch\gestureIcon";
+                    if (!Directory.Exists(iconPath))
                     {
-                        Directory.CreateDirectory(s1);
+                        Directory.CreateDirectory(iconPath);
                     }
-                    String s2 = s1 + @"\" + actionName + ".png";
-                    t = new System.Drawing.Bitmap(s2, false);
+                    String filePath = iconPath + @"\" + gestureName + ".png";
+                    iconbitmap = new System.Drawing.Bitmap(filePath, false);
                 }
                 else
-                    t = Properties.Resources.ResourceManager.GetObject(actionName) as System.Drawing.Bitmap;
+                    iconbitmap = Properties.Resources.ResourceManager.GetObject(gestureName) as System.Drawing.Bitmap;
 
                 BitmapImage actionImgSrc = new BitmapImage();
                 MemoryStream stream2 = new MemoryStream();
-                t.Save(stream2, System.Drawing.Imaging.ImageFormat.Png);
-                t.Dispose();
+                iconbitmap.Save(stream2, System.Drawing.Imaging.ImageFormat.Png);
+                iconbitmap.Dispose();
                 stream2.Position = 0;
                 actionImgSrc.BeginInit();
                 actionImgSrc.StreamSource = stream2;
@@ -215,8 +215,7 @@ namespace Gesture2Launch
             }
             // FILETIME ticks plus a GUID give a unique name. The same name keys the recognizer
             // entry, the PNG file and the pattern list, which keeps all three linked.
-            System.DateTime currentTime = new System.DateTime();
-            currentTime = System.DateTime.Now;
+            System.DateTime currentTime = System.DateTime.Now;
 
             GUID_NAME = currentTime.ToFileTimeUtc().ToString() + Guid.NewGuid().ToString() ; //  create a unique name for generated thumbnails. 
             // Registering with the recognizer comes first, so a failure writes no PNG and adds no
@@ -226,13 +225,13 @@ namespace Gesture2Launch
             {
                 return false;
             }
-            String s1 = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\Gesture2Launch\gestureIcon";
-            if(!Directory.Exists(s1))
+            String iconPath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\Gesture2Launch\gestureIcon";
+            if(!Directory.Exists(iconPath))
             {
-                Directory.CreateDirectory(s1);
+                Directory.CreateDirectory(iconPath);
             }
-            String s2 = s1 + @"\" + GUID_NAME + ".png";
-            imgCreate.Save(s2, System.Drawing.Imaging.ImageFormat.Png);
+            String filePath = iconPath + @"\" + GUID_NAME + ".png";
+            imgCreate.Save(filePath, System.Drawing.Imaging.ImageFormat.Png);
             AllViewModel.addToGesturePatternList(GUID_NAME);  
             return true;
         }

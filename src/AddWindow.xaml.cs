@@ -213,13 +213,13 @@ namespace Gesture2Launch
 		private void UpdateLine(Stroke currentStroke) {
 			
 			
-			StylusPoint endPoint = currentStroke.StylusPoints[0];
-			StylusPoint sp2 = currentStroke.StylusPoints.Last();
-			System.Windows.Point firstPoint = new System.Windows.Point(endPoint.X, endPoint.Y);
+			StylusPoint first = currentStroke.StylusPoints[0];
+			StylusPoint last = currentStroke.StylusPoints.Last();
+			System.Windows.Point firstPoint = new System.Windows.Point(first.X, first.Y);
 			System.Windows.Media.Pen myPen = new System.Windows.Media.Pen();
 			myPen.StartLineCap = PenLineCap.Round;
 			myPen.EndLineCap = PenLineCap.Round;
-			myPen.Brush = new SolidColorBrush(System.Windows.Media.Color.FromRgb((byte)20, (byte)(51), (byte)204));
+			myPen.Brush = new SolidColorBrush(System.Windows.Media.Color.FromRgb(20, 51, 204));
 			myPen.Thickness = 5;
 			
 			DrawingVisual drawingVisual = new DrawingVisual();

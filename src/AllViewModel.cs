@@ -214,18 +214,18 @@ namespace Gesture2Launch
         {
             // CreateSubKey creates the key if it is absent. A missing value reads as "1", so
             // notifications are on by default, and any stored text other than "1" means off.
-            RegistryKey regUninstaller = Registry.CurrentUser.CreateSubKey(@"Software\Gesture2Launch");
-            string need_notify = regUninstaller.GetValue("NotifyConfig", "1").ToString();
-            regUninstaller.Dispose();
+            RegistryKey settingsKey = Registry.CurrentUser.CreateSubKey(@"Software\Gesture2Launch");
+            string need_notify = settingsKey.GetValue("NotifyConfig", "1").ToString();
+            settingsKey.Dispose();
             return need_notify.Equals("1");
         }
 
         //设置通知开关配置
         public static void setNeedNotify(bool need)
         {
-            RegistryKey regUninstaller = Registry.CurrentUser.CreateSubKey(@"Software\Gesture2Launch");
-            regUninstaller.SetValue("NotifyConfig", need ? "1" : "0");
-            regUninstaller.Dispose();
+            RegistryKey settingsKey = Registry.CurrentUser.CreateSubKey(@"Software\Gesture2Launch");
+            settingsKey.SetValue("NotifyConfig", need ? "1" : "0");
+            settingsKey.Dispose();
         }
 
         //Inotify相关代码

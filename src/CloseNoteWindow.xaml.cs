@@ -15,7 +15,7 @@ namespace Gesture2Launch
         /// Closing always writes the flag, so an unchecked box turns the notice back on rather than
         /// leaving it as it was.
         /// </summary>
-        private void Back_Click(object sender, RoutedEventArgs e)
+        private void OK_click(object sender, RoutedEventArgs e)
         {
             if (checkBox.IsChecked == true)
             {

@@ -52,12 +52,12 @@ namespace Gesture2Launch
                 // the embedded resources.
                 if (_gestureName.Length > 1)
                 {
-                    string webdir = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\Gesture2Launch\gestureIcon";
-                    if (!Directory.Exists(webdir))
+                    string iconDir = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\Gesture2Launch\gestureIcon";
+                    if (!Directory.Exists(iconDir))
                     {
-                        Directory.CreateDirectory(webdir);
+                        Directory.CreateDirectory(iconDir);
                     }
-                    string path = webdir + @"\" + _gestureName + ".png";
+                    string path = iconDir + @"\" + _gestureName + ".png";
                     icon = new Bitmap(path, false);
                 }
                 else

@@ -34,7 +34,7 @@ namespace Gesture2Launch
 			Close();
 		}
 
-		void Back_Click1(System.Object sender, System.Windows.RoutedEventArgs e)
+		void Download_Click(System.Object sender, System.Windows.RoutedEventArgs e)
 		{
 			Close();
 			// If the default handler fails, tries Internet Explorer, then shows the link in a

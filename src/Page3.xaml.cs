@@ -114,7 +114,7 @@ namespace Gesture2Launch
         /// <summary>
         /// click it to return
         /// </summary>
-        private void Button_Click_1(object sender, RoutedEventArgs e)
+        private void Cancel_Click(object sender, RoutedEventArgs e)
         {
             if (pageFrom != -1 && pageFrom == 1)
             {
@@ -132,7 +132,7 @@ namespace Gesture2Launch
             }
         }
         //new set
-        private void Button_Click_2(object sender, RoutedEventArgs e)
+        private void Save_Click(object sender, RoutedEventArgs e)
         {
             // Save with no gesture or no chosen action still leaves the page, with nothing stored.
             if (GestureName != null && selectAction != null)
@@ -155,13 +155,13 @@ namespace Gesture2Launch
                 buttonTmp.IsChecked = false;
         }
 
-        private void listBox_Select1(object sender, RoutedEventArgs e)
+        private void About_click(object sender, RoutedEventArgs e)
         {
             AboutWindow_OEm aboutwindow = new AboutWindow_OEm();
             aboutwindow.ShowDialog();
         }
 
-        private void listBox_Select2(object sender, RoutedEventArgs e)
+        private void Help_click(object sender, RoutedEventArgs e)
         {
             UserTipWindow helpwindow = new UserTipWindow();
             helpwindow.ShowDialog();

@@ -41,14 +41,14 @@ namespace Gesture2Launch
             {
                 return;
             }
-            Page3 secondPage = new Page3(item.GestureName, true, 2);
-            NavigationService.Navigate(secondPage);
+            Page3 page3 = new Page3(item.GestureName, true, 2);
+            NavigationService.Navigate(page3);
         }
         public Button buttonTmp;
         private void Next_Click(object sender, RoutedEventArgs e)
         {
 
-            Button theBtn = buttonTmp as Button;
+            Button theBtn = buttonTmp;
             if (theBtn == null)
             {
                 return;
@@ -59,8 +59,8 @@ namespace Gesture2Launch
             {
                 return;
             }
-            Page3 secondPage = new Page3(item.GestureName, true, 2);
-            NavigationService.Navigate(secondPage);
+            Page3 page3 = new Page3(item.GestureName, true, 2);
+            NavigationService.Navigate(page3);
         }
 
         private void Button_Click(object sender, RoutedEventArgs e)
@@ -114,24 +114,24 @@ namespace Gesture2Launch
 		private void Back_Click(object sender, RoutedEventArgs e)
 		{
             
-            FirstPage secondpage = new FirstPage();
+            FirstPage firstPage = new FirstPage();
 
-            NavigationService.Navigate(secondpage);
+            NavigationService.Navigate(firstPage);
         }
 
 
-		private void listBox_Select1(object sender, RoutedEventArgs e)
+		private void About_click(object sender, RoutedEventArgs e)
 		{
-			AboutWindow_OEm addWindow = new AboutWindow_OEm();
-			addWindow.ShowDialog();
+			AboutWindow_OEm aboutWindow = new AboutWindow_OEm();
+			aboutWindow.ShowDialog();
 
 		}
 
-		private void listBox_Select2(object sender, RoutedEventArgs e)
+		private void Help_click(object sender, RoutedEventArgs e)
 		{
 
-			UserTipWindow addWindow = new UserTipWindow();
-			addWindow.ShowDialog();
+			UserTipWindow helpWindow = new UserTipWindow();
+			helpWindow.ShowDialog();
 		}
 
         private void Rm_btn_click(object sender, RoutedEventArgs e)
@@ -174,8 +174,8 @@ namespace Gesture2Launch
 
         private void Setting_click(object sender, RoutedEventArgs e)
         {
-            SettingWnd addWindow = new SettingWnd();
-            addWindow.ShowDialog();
+            SettingWnd settingWindow = new SettingWnd();
+            settingWindow.ShowDialog();
         }
 
     }

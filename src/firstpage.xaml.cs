@@ -133,7 +133,7 @@ namespace Gesture2Launch
         {
         }
 
-        private void listBox_Select1(object sender, RoutedEventArgs e)
+        private void About_click(object sender, RoutedEventArgs e)
         {
             // Opened by the "i" button.
             AboutWindow_OEm aboutWindow_Oem = new AboutWindow_OEm();
@@ -141,11 +141,11 @@ namespace Gesture2Launch
             
         }
 
-        private void listBox_Select2(object sender, RoutedEventArgs e)
+        private void Help_click(object sender, RoutedEventArgs e)
         {
             // Opened by the "?" button.
-            UserTipWindow window2 = new UserTipWindow();
-            window2.ShowDialog();
+            UserTipWindow helpWindow = new UserTipWindow();
+            helpWindow.ShowDialog();
             
         }
 
