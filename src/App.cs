@@ -168,7 +168,7 @@ namespace Gesture2Launch
 			Culture = string.Empty;
 			try {
 				Culture = System.Threading.Thread.CurrentThread.CurrentUICulture.Name;
-			} catch (Exception SerializationException) { }
+			} catch (Exception) { }
 		
 			Culture = string.IsNullOrEmpty(Culture) ? "en-US" : Culture;
 		

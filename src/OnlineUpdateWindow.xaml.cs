@@ -41,7 +41,7 @@ namespace Gesture2Launch
 			// message box.
 			try {
 				Process.Start(new ProcessStartInfo(data.DownloadLink));
-			} catch (Exception ApplicationException) {
+			} catch (Exception) {
 				try {
 					Process.Start(new System.Diagnostics.ProcessStartInfo("IExplore.exe", data.DownloadLink));
 				} catch {
